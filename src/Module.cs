@@ -1,61 +1,62 @@
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using System.Security;
 
 unsafe class Module
 {
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("crt")]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void* @new(uint size);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("crt")]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void delete(void* p);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("libc")]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe double atof(sbyte* str);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("libc")]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int atoi(sbyte* str);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("libc")]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int strcmp(sbyte* str1, sbyte* str2);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("libc")]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe sbyte* strstr(sbyte* str, sbyte* search);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("libc")]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe sbyte* fgets(sbyte* buf, int size, _iobuf* stream);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("libc")]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe sbyte* gets(sbyte* buf);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("libc")]
     [SuppressUnmanagedCodeSecurity]
     public static extern int getchar();
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("libc")]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe int fclose(_iobuf* stream);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("libc")]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe _iobuf* fopen(sbyte* fileName, sbyte* mode);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("libc")]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe sbyte* strcat(sbyte* dest, sbyte* src);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("libc")]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe sbyte* strncpy(sbyte* dest, sbyte* src, uint count);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [DllImport("libc")]
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe uint strlen(sbyte* str);
 
