@@ -115,14 +115,14 @@ unsafe class Module
     {
         List* next;
 
-        // Each pass frees the data of the next node, but the node structs between head and tail
-        // are not released; only the final node reached is deleted at the end.
+        // Each pass frees the current node, then the data of the next; the last node is freed below.
         while ((next = (List*)*(uint*)((nint)top + 4)) != null)
         {
+            delete((void*)top);
             top = next;
             // The first node is a sentinel head whose data slot is never freed; only nodes after
-            // it have their data deleted, then the node itself is not freed here.
-            delete((void*)*(uint*)((nint)top + 8));
+            // it have their data deleted.
+            delete((void*)*(uint*)top);
         }
 
         delete((void*)top);

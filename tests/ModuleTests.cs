@@ -13,7 +13,7 @@ public unsafe class ModuleTests
     }
 
     [Fact]
-    public void ListFindsEndAndCounts()
+    public void ListFindsEndCountsAndDestructs()
     {
         List* top = Module.listNew();
         void* a = Module.@new(8), b = Module.@new(8), c = Module.@new(8);
@@ -27,6 +27,7 @@ public unsafe class ModuleTests
         Assert.Equal(3, Module.listCount(top, c));
         Assert.Equal(4, Module.listCount(top, (void*)12345));
         Assert.Equal(0, Module.listCount(null, a));
+        Assert.Equal(0, Module.listDestruct(top));
     }
 
     [Fact]
