@@ -1,4 +1,5 @@
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Text;
 using Xunit;
 
@@ -12,14 +13,18 @@ public unsafe class ModuleTests
         return node;
     }
 
+    [DllImport("libc")]
+    static extern int msync(void* address, nuint length, int flags);
+
+    // msync fails on a page that is no longer mapped; each block from new starts its own page.
+    static bool Mapped(void* p) => msync((void*)((nint)p & ~0xFFF), 1, 0) == 0;
+
     [Fact]
     public void ListFindsEndCountsAndDestructs()
     {
         List* top = Module.listNew();
         void* a = Module.@new(8), b = Module.@new(8), c = Module.@new(8);
-        Append(top, a);
-        Append(top, b);
-        List* last = Append(top, c);
+        List* first = Append(top, a), second = Append(top, b), last = Append(top, c);
 
         Assert.True(Module.listEnd(top) == last);
         Assert.Equal(1, Module.listCount(top, a));
@@ -27,7 +32,10 @@ public unsafe class ModuleTests
         Assert.Equal(3, Module.listCount(top, c));
         Assert.Equal(4, Module.listCount(top, (void*)12345));
         Assert.Equal(0, Module.listCount(null, a));
+        Assert.True(Mapped(first) && Mapped(a));
         Assert.Equal(0, Module.listDestruct(top));
+        foreach (nint freed in new[] { (nint)top, (nint)first, (nint)second, (nint)last, (nint)a, (nint)b, (nint)c })
+            Assert.False(Mapped((void*)freed));
     }
 
     [Fact]
