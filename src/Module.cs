@@ -118,14 +118,14 @@ unsafe class Module
         // Each pass frees the current node, then the data of the next; the last node is freed below.
         while ((next = (List*)*(uint*)((nint)top + 4)) != null)
         {
-            delete((void*)top);
+            delete(top);
             top = next;
             // The first node is a sentinel head whose data slot is never freed; only nodes after
             // it have their data deleted.
             delete((void*)*(uint*)top);
         }
 
-        delete((void*)top);
+        delete(top);
 
         return 0;
     }
@@ -199,6 +199,6 @@ unsafe class Module
         // Releases the list first, since the record holds the only pointer to it.
         listDestruct((List*)*(uint*)cp);
 
-        delete((void*)cp);
+        delete(cp);
     }
 }
